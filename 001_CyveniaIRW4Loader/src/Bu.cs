@@ -93,7 +93,7 @@ namespace CyveniaIRW4Loader
         /// Sums the increases whose start lies in [BeginTime, EndTime); Count receives how many
         /// there were.
         /// </summary>
-        public int GetPlusSumm(int BeginTime, int EndTime, int IndexNumber, out int Count)
+        public int GetPlusSumm(int BeginTime, int EndTime, int IndexNumber, ref int Count)
         {
             int Summ = 0;
             Count = 0;
@@ -143,7 +143,7 @@ namespace CyveniaIRW4Loader
         /// <summary>
         /// The mirror of GetPlusSumm: sums the absolute decreases in [BeginTime, EndTime).
         /// </summary>
-        public int GetMinusSumm(int BeginTime, int EndTime, int IndexNumber, out int Count)
+        public int GetMinusSumm(int BeginTime, int EndTime, int IndexNumber, ref int Count)
         {
             int Summ = 0;
             Count = 0;

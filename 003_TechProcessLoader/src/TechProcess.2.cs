@@ -315,6 +315,21 @@ namespace TechProcessLoader
         /// </summary>
         public Dictionary<int, int> formationWayInfoDictionary = new Dictionary<int, int>();
         /// <summary>
+        /// Сохраняет в node; the operations tree has no saver and is not written.
+        /// </summary>
+        public void SaveToXml(XmlNode node)
+        {
+            if (stationParameters != null)
+                stationParameters.SaveToXml(XmlHelper.AddChildNodeToNode(node, "StationParameters"));
+            XmlNode wayInfoNode = XmlHelper.AddChildNodeToNode(node, "FormationWayInfo");
+            foreach (KeyValuePair<int, int> wayInfo in formationWayInfoDictionary)
+            {
+                XmlNode wayNode = XmlHelper.AddChildNodeToNode(wayInfoNode, "Way");
+                XmlHelper.SetAttributeValueForNode(wayNode, "WayId", wayInfo.Key.ToString());
+                XmlHelper.SetAttributeValueForNode(wayNode, "WagoonMin", wayInfo.Value.ToString());
+            }
+        }
+        /// <summary>
         /// Загружает из node
         /// </summary>
         public void LoadFromXml(XmlNode node)
