@@ -22,6 +22,12 @@ namespace CyveniaIRW4Loader
         public VDLDescription vdlDescription { get; internal set; }
         public VDLTactList vdlTactList { get; internal set; }
 
+        static RunReportInfo()
+        {
+            // Code page 1251 is available in .NET only through this provider.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public RunReportInfo(string file)
         {
             // A path without a '.' makes LastIndexOf return -1, and Substring then throws.
