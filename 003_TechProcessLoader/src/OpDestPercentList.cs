@@ -94,18 +94,19 @@ namespace TechProcessLoader
             }
             else
             {
-                // The advanced form writes Destination and DestPercent nodes directly under this
-                // node, in description order.
+                // The advanced form writes one child node per description, holding its
+                // Destination and DestPercent nodes, in description order.
                 foreach (OpDestPercentDescription description in descriptionList)
                 {
+                    XmlNode descriptionNode = XmlHelper.AddChildNodeToNode(node, "Description");
                     foreach (string dest in description.fromDests)
                     {
-                        XmlHelper.SetAttributeValueForNode(XmlHelper.AddChildNodeToNode(node, "Destination"),
+                        XmlHelper.SetAttributeValueForNode(XmlHelper.AddChildNodeToNode(descriptionNode, "Destination"),
                             "name", dest);
                     }
                     foreach (OpDestPercent percent in description.toDests)
                     {
-                        XmlNode childNode = XmlHelper.AddChildNodeToNode(node, "DestPercent");
+                        XmlNode childNode = XmlHelper.AddChildNodeToNode(descriptionNode, "DestPercent");
                         XmlHelper.SetAttributeValueForNode(childNode, "Percent", percent.percent.ToString());
                         XmlHelper.SetAttributeValueForNode(childNode, "Destination", percent.dest);
                     }

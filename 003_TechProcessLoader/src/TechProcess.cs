@@ -230,9 +230,7 @@ namespace TechProcessLoader
                 prt.min = XmlHelper.GetIntFromAttributeValue(subNode, "MinTime", 0);
                 prt.max = XmlHelper.GetIntFromAttributeValue(subNode, "MaxTime", 0);
                 prt.avg = XmlHelper.GetIntFromAttributeValue(subNode, "AvgTime", 0);
-                // Stop is read as an integer equal to 1, but SaveToXml writes it with
-                // bool.ToString. A saved "True" then reads back as false, unless the helper also
-                // accepts that form.
+                // Stop is read as an integer equal to 1, as SaveToXml writes it.
                 prt.stop = XmlHelper.GetIntFromAttributeValue(subNode, "Stop", 0) == 1;
                 parts.Add(prt);
             }
@@ -251,8 +249,7 @@ namespace TechProcessLoader
                 XmlHelper.SetAttributeValueForNode(newNode, "MinTime", prt.min.ToString());
                 XmlHelper.SetAttributeValueForNode(newNode, "MaxTime", prt.max.ToString());
                 XmlHelper.SetAttributeValueForNode(newNode, "AvgTime", prt.avg.ToString());
-                // This is written as a bool string, while LoadFromXml expects 1.
-                XmlHelper.SetAttributeValueForNode(newNode, "Stop", prt.stop.ToString());
+                XmlHelper.SetAttributeValueForNode(newNode, "Stop", prt.stop ? "1" : "0");
             }
         }
 
@@ -346,19 +343,17 @@ namespace TechProcessLoader
         #region IXmlSaveLoad Members
 
         /// <summary>
-        /// Both members are explicit interface implementations. A call through a
-        /// TechProcessOperationParameter reference therefore runs the base methods and does
-        /// nothing. GenerateFromXML calls LoadFromXml that way, so IDList and ElementIsFree stay
-        /// unloaded on that path.
+        /// Both members override the parameter's methods, so GenerateFromXML and Direction's
+        /// Tracks, which call them through the base type, load and save IDList and ElementIsFree.
         /// </summary>
-        void IXmlSaveLoad.SaveToXml(XmlNode node)
+        public override void SaveToXml(XmlNode node)
         {
             base.SaveToXml(node);
             XmlHelper.SetAttributeValueForNode(node, "IDList", idList.ToSeparatedString(','));
             XmlHelper.SetAttributeValueForNode(node, "ElementIsFree", elementIsFree ? "1" : "0");
         }
 
-        void IXmlSaveLoad.LoadFromXml(XmlNode node)
+        public override void LoadFromXml(XmlNode node)
         {
             string s = XmlHelper.GetStringFromAttributeValue(node, "IDList", "");
             RestoreIdListFromString(s);

@@ -299,7 +299,7 @@ namespace TechProcessLoader {
         return;
       }
       foreach (Situation child in this) {
-        child.SaveToXml(node.AddChildNodeToNode(""));
+        child.SaveToXml(node.AddChildNodeToNode("Situation"));
       }
     }
 
@@ -353,7 +353,6 @@ namespace TechProcessLoader {
     public Dest[] destinations { get; private set; }
     public override void SaveToXml(XmlNode node) {
       base.SaveToXml(node);
-      node = node.GetChildNodeFromNode("SubSituation");
       XmlNode child = node.AddChildNodeToNode("Wagoon");
       child.SetAttributeValueForNode("MaxWagoonCount", this.maxWagoonCount.ToString());
       child.SetAttributeValueForNode("bUseDest", this.useDestination.ToString());
@@ -363,7 +362,7 @@ namespace TechProcessLoader {
         left.SetAttributeValueForNode("Value", wagoonWay.ToString());
       }
       foreach (Dest destination in this.destinations) {
-        XmlNode right = child.AddChildNodeToNode("DestinationName");
+        XmlNode right = child.AddChildNodeToNode("DestinationList");
         right.SetAttributeValueForNode("DestinationName", destination.name);
       }
 
@@ -425,7 +424,6 @@ namespace TechProcessLoader {
 
     public override void SaveToXml(XmlNode node) {
       base.SaveToXml(node);
-      node = node.GetChildNodeFromNode("SubSituation");
       XmlNode child = node.AddChildNodeToNode("Ways");
       child.SetAttributeValueForNode("MaxWagoonCount", maxWagoonCount.ToString());
       foreach (int wagoonWay in this.wagoonWayArray) {
@@ -461,7 +459,6 @@ namespace TechProcessLoader {
 
     public override void SaveToXml(XmlNode node) {
       base.SaveToXml(node);
-      node = node.GetChildNodeFromNode("SubSituation");
       XmlNode child = node.AddChildNodeToNode("Ops");
       foreach (int id in identificators) {
         XmlNode grandchild = child.AddChildNodeToNode("OperTypes");
@@ -499,7 +496,6 @@ namespace TechProcessLoader {
       // The base call creates the Ops element, and this method then adds MaxOps to that same
       // element, so the order of the two steps matters.
       base.SaveToXml(node);
-      node = node.GetChildNodeFromNode("SubSituation");
       XmlNode child = node.GetChildNodeFromNode("Ops");
       child.SetAttributeValueForNode("MaxOps", this.max.ToString());
     }
@@ -557,7 +553,6 @@ namespace TechProcessLoader {
 
     public override void SaveToXml(XmlNode node) {
       base.SaveToXml(node);
-      node = node.GetChildNodeFromNode("SubSituation");
       XmlNode child = node.AddChildNodeToNode("Loco");
 
       XmlNode grandChild = child.AddChildNodeToNode("LocoPark");
@@ -679,7 +674,7 @@ namespace TechProcessLoader {
         return;
       }
       foreach (DaySchedule child in this) {
-        child.SaveToXml(node.AddChildNodeToNode(""));
+        child.SaveToXml(node.AddChildNodeToNode("DaySchedule"));
       }
     }
 
