@@ -5,8 +5,13 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Xps;
+using System.Windows.Media;
 using System.Printing;
+using Additionals;
+using BraleNex;
 using CustomDocumentViewer;
+using WpfReportMaker.Logic;
+using WpfReportMaker.Logic.Items;
 using WpfReportMaker.Templates;
 
 namespace WpfReportMaker
@@ -22,12 +27,41 @@ namespace WpfReportMaker
         {
   
             InitializeComponent();
-
+            // The viewer's own print handling would take the command before the window's binding.
+            Viewer.CommandBindings.Add(new CommandBinding(ApplicationCommands.Print, OnPrintCommandExecuted, OnPrintCommandExecute));
            
         }
 
-      
+        /// <summary>
+        /// Reads a session saved by BraleNex.SaveToXml and lists one document per run report: the
+        /// name of each report, then its rows.
+        /// </summary>
+        public void LoadSession(string fileName)
+        {
+            BraleNex.BraleNex session = new BraleNex.BraleNex();
+            session.LoadFromXml(XmlHelper.LoadDocument(fileName).DocumentElement);
+            Typeface typeface = new Typeface("Segoe UI");
+            foreach (RunReport runReport in session.reports)
+            {
+                Document document = new Document();
+                foreach (Report report in runReport.reports)
+                {
+                    document.Draw(new TextItem(PageType.Portrate, report.Name, TextAlignment.Left, typeface, 16));
+                    foreach (ReportRow row in report)
+                        document.Draw(new TextItem(PageType.Portrate, row.ToString(), TextAlignment.Left, typeface, 12));
+                }
+                string title = runReport.FileName == "" ? "Среднее" : runReport.FileName;
+                DocumentsList.Items.Add(new ListViewItem { Content = title, Tag = document });
+            }
+            DocumentsList.SelectedIndex = 0;
+        }
 
+        private void OnDocumentSelected(object sender, SelectionChangedEventArgs e)
+        {
+            ListViewItem item = DocumentsList.SelectedItem as ListViewItem;
+            if (item != null)
+                Viewer.Document = ((Document)item.Tag).FixedDocument;
+        }
       
         private void OnPrintCommandExecute(object sender, CanExecuteRoutedEventArgs e)
         {
