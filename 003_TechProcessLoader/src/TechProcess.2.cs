@@ -315,10 +315,11 @@ namespace TechProcessLoader
         /// </summary>
         public Dictionary<int, int> formationWayInfoDictionary = new Dictionary<int, int>();
         /// <summary>
-        /// Сохраняет в node; the operations tree has no saver and is not written.
+        /// Сохраняет в node
         /// </summary>
         public void SaveToXml(XmlNode node)
         {
+            // The mirror of LoadFromXml for the parts that have savers; the operations tree has none.
             if (stationParameters != null)
                 stationParameters.SaveToXml(XmlHelper.AddChildNodeToNode(node, "StationParameters"));
             XmlNode wayInfoNode = XmlHelper.AddChildNodeToNode(node, "FormationWayInfo");
