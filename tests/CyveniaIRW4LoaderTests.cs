@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CyveniaIRW4Loader;
@@ -44,7 +45,7 @@ namespace StationReports.Tests
             run.Additional.Add(new AdditionalRecord(false, 0, (1, "Поезд принят")));
             run.Additional.Add(new AdditionalRecord(true, 1));
             if (withVdl)
-                run.Tacts = new System.Collections.Generic.List<TactRecord>
+                run.Tacts = new List<TactRecord>
                 {
                     new TactRecord(1, new VariantRecord(true, new short[] { 1, 2, 3, 4 }, (0, 1, 3), (7, 2, 1)),
                         new VariantRecord(false, new short[] { 5, 6, 7, 8 })),

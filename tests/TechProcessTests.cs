@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -138,9 +139,9 @@ namespace StationReports.Tests
             Assert.Equal("", tp.techProcessTree[8].parameters.GetDescription().name);
             Assert.Null(tp.techProcessTree.GetByName("Нет такой"));
 
-            var loco = new System.Collections.Generic.List<TechProcessOperation>();
-            var train = new System.Collections.Generic.List<TechProcessOperation>();
-            var mentor = new System.Collections.Generic.List<TechProcessOperation>();
+            var loco = new List<TechProcessOperation>();
+            var train = new List<TechProcessOperation>();
+            var mentor = new List<TechProcessOperation>();
             tp.GetInsertableOperations(loco, train, mentor);
             Assert.Equal(new[] { 5 }, loco.Select(o => o.id));
             Assert.Equal(new[] { 6 }, train.Select(o => o.id));
