@@ -85,7 +85,8 @@ namespace StationReports.Tests
             Assert.Equal(("Парк А", 50, false), (park.Name, park.Size, park.IsPartial));
             Assert.Equal(new[] { (10, 3), (20, 3), (25, 3), (30, 5), (40, 5) }, park.Select(v => (v.Time, v.Value)));
             Assert.Equal(new[] { 0, 1 }, park.IndexList.Select(i => i.Number));
-            Assert.Null(info.BunkerList.GetByNumber(2).IndexList);
+            // An index query on an element without index records gives 0, as for an unknown index.
+            Assert.Equal(0, info.BunkerList.GetByNumber(2).GetValue(50, 0));
 
             Assert.Equal(new[] { "Район 1", "Район 2" }, info.LocoList.AreaList.Select(a => a.Name));
             Loco loco = info.LocoList.GetByNumber(1);

@@ -211,7 +211,8 @@ namespace CyveniaIRW4Loader
 
         /// <summary>
         /// Reads the number, size, partial flag and name, then the value points, and sorts the
-        /// points by time so the time lookups above can stop early.
+        /// points by time so the time lookups above can stop early; points of the same time keep
+        /// their recorded order.
         /// </summary>
         public Bu(BinaryReader reader, RunReportInfo owner)
         {
@@ -225,8 +226,11 @@ namespace CyveniaIRW4Loader
             int cnt = reader.ReadInt32();
             for (int i = 0; i < cnt; i++)
                 Add(new ValueByTime(reader, owner));
-            Sort(ValueByTime.Compare);
+            List<ValueByTime> sorted = this.OrderBy(vbt => vbt.Time).ToList();
+            Clear();
+            AddRange(sorted);
             EventLineList = new List<ProtocolEventLine>();
+            IndexList = new IndexList();
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace CyveniaIRW4Loader
             FileName = (new FileInfo(file)).Name;
             try
             {
-                using (FileStream fs = new FileStream(file, FileMode.Open))
+                using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
                     // Strings are decoded with code page 1251.
                     using (BinaryReader reader = new BinaryReader(fs, Encoding.GetEncoding(1251)))
@@ -75,7 +75,7 @@ namespace CyveniaIRW4Loader
             {
                 try
                 {
-                    using (FileStream fs = new FileStream(filevdl, FileMode.Open))
+                    using (FileStream fs = new FileStream(filevdl, FileMode.Open, FileAccess.Read))
                     {
                         using (BinaryReader reader = new BinaryReader(fs, Encoding.GetEncoding(1251)))
                         {
