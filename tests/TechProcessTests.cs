@@ -75,6 +75,8 @@ namespace StationReports.Tests
             Assert.False(Param<OpGroupWaysList>(op).max);
             Assert.Equal(new[] { 3, 5 }, Param<OpGroupWaysList>(op).wayGroups);
             Assert.Equal((4, 5), (Param<OpAllocationTime>(op).low, Param<OpAllocationTime>(op).items[0].max));
+            // A parameter of an unknown kind is skipped.
+            Assert.Equal("Окончание формирования", tree[3].parameters.GetDescription().name);
             Assert.False(Param<OpDestPercentList>(tree[2]).advancedSetup);
             Assert.Equal("Юг", Param<OpDestPercentList>(tree[2]).descriptionList.Single().toDests.Single().dest);
 
@@ -134,9 +136,9 @@ namespace StationReports.Tests
             Assert.Equal(new[] { 2 }, tp.GetAllDecapsulationOperations().Keys);
             Assert.Equal(new[] { 3 }, tp.GetAllEndFormationOperations().Keys);
 
-            // A repeated description name stays with the first operation; the later one loses it.
+            // A repeated description name finds the first operation; the later one keeps its name.
             Assert.Same(tp.techProcessTree[1], tp.techProcessTree.GetByName("Прибытие поездов нечетных путей"));
-            Assert.Equal("", tp.techProcessTree[8].parameters.GetDescription().name);
+            Assert.Equal("Прибытие поездов нечетных путей", tp.techProcessTree[8].parameters.GetDescription().name);
             Assert.Null(tp.techProcessTree.GetByName("Нет такой"));
 
             var loco = new List<TechProcessOperation>();

@@ -487,10 +487,11 @@ namespace TechProcessLoader
             stage = XmlHelper.GetIntFromAttributeValue(Node, "Stage", 0);
             foreach (XmlNode subNode in Node.ChildNodes)//загрузка параметров
             {
-                // A null result for an unknown node name is added to the list. Code that walks the
-                // list, such as GetDescription, can then hit a null entry and throw.
+                // A node with an unknown name gives null and is skipped, so code that walks the
+                // list, such as GetDescription, meets no null entry.
                 TechProcessOperationParameter top = TechProcessOperationParameter.GenerateFromXML(subNode);
-                Add(top);
+                if (top != null)
+                    Add(top);
             }
         }
 
@@ -975,13 +976,10 @@ namespace TechProcessLoader
                 catch (Exception) { description = null; }
 
                 // Duplicate description names: the first operation keeps the key, and a later one
-                // blanks its own description name in place. It is then stored under the empty key
-                // only if no operation holds that key yet. A second duplicate finds the empty key
-                // taken and is left out, so the dictionary can hold fewer entries than the tree.
+                // keeps its own name but is left out, so the dictionary can hold fewer entries
+                // than the tree.
                 if (description != null && description.name != string.Empty)
                 {
-                    if (operationsByNameDictionary.ContainsKey(description.name))
-                        description.name = "";
                     if (!operationsByNameDictionary.ContainsKey(description.name))
                         operationsByNameDictionary.Add(description.name, op);
                 }
@@ -999,8 +997,7 @@ namespace TechProcessLoader
             if (operationsByNameDictionary.Count != this.Count)
                 GenerateOperationsByNameDictionary();
 
-            // Returns null for unknown names. The empty name can also match, and it returns
-            // whichever operation first took that key.
+            // Returns null for unknown names.
             if (operationsByNameDictionary.ContainsKey(Name))
                 return operationsByNameDictionary[Name];
             return null;
