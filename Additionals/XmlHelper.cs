@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Additionals
@@ -56,7 +57,7 @@ namespace Additionals
 
         public static double GetDoubleFromAttributeValue(this XmlNode node, string name, double defaultValue)
         {
-            return double.TryParse(GetStringFromAttributeValue(node, name, null), out double value) ? value : defaultValue;
+            return double.TryParse(GetStringFromAttributeValue(node, name, null), NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ? value : defaultValue;
         }
 
         /// <summary>

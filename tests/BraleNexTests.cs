@@ -68,7 +68,7 @@ namespace StationReports.Tests
         private static void MakeReports(BraleNex.BraleNex session, params RunFile[] runs)
         {
             string folder = Directory.CreateTempSubdirectory().FullName;
-            session.reportSettingsFileName = Path.Combine(SampleFolder, "settings.xml");
+            session.reportSettingsFileName ??= Path.Combine(SampleFolder, "settings.xml");
             session.techProcessFileName = Path.Combine(SampleFolder, "techprocess.xml");
             session.irw4ReportFiles = new string[runs.Length];
             for (int i = 0; i < runs.Length; i++)
@@ -139,10 +139,27 @@ namespace StationReports.Tests
             Assert.Equal(new[] { 9.0, 2 }, Values(session.reports[1], "Обобщенные \"узкие места\" технологии по подсистемам", "Формирование"));
             // One "#Снятие " event and one "# НЛ" error of the arrival.
             Assert.Equal(2, Values(session.reports[1], "Непринятые поезда", "поездов нечетных")[0]);
-            // The train locomotive of the arrival is left out; the shunting one is busy 100 minutes.
+            // The train locomotives of the arrival and of the departure are left out; the shunting one
+            // is busy 100 minutes.
             Report locos = session.reports[1].reports.GetByName("Занятость локомотивов");
             Assert.Equal(new[] { 1.0, 100, 80, 100, 1 }, locos.Single().Values);
             Assert.Equal(("Перестановка составов", 100.0, 80.0), locos.AdditionalReports.Single().Select(r => (r.Name, r.Values[0], r.Values[1])).Single());
+        }
+
+        [Fact]
+        public void ReportLeftOutOfTheSettingsIsNotMade()
+        {
+            XmlDocument settings = Additionals.XmlHelper.LoadDocument(Path.Combine(SampleFolder, "settings.xml"));
+            XmlNode flows = settings.SelectSingleNode("//Report[@Name='Потоки и простои']");
+            flows.ParentNode.RemoveChild(flows);
+            BraleNex.BraleNex session = new BraleNex.BraleNex();
+            session.reportSettingsFileName = Path.Combine(Directory.CreateTempSubdirectory().FullName, "settings.xml");
+            settings.Save(session.reportSettingsFileName);
+            MakeReports(session, SampleRuns.Run(1));
+
+            // The car delay comes from the flows report, so without it the delay stays 0.
+            Assert.Null(session.reports[1].reports.GetByName("Потоки и простои"));
+            Assert.Equal(0, session.reports[1].VagonDelayForStation);
         }
 
         [Fact]
@@ -226,6 +243,7 @@ namespace StationReports.Tests
         {
             BraleNex.BraleNex session = new BraleNex.BraleNex();
             MakeReports(session, SampleRuns.Run(1), SampleRuns.Run(2));
+            session.reports[1].reports[0].Add(new ReportRow("Прием", "Без значений", 0));
             XmlDocument saved = Save(session);
 
             BraleNex.BraleNex loaded = new BraleNex.BraleNex();

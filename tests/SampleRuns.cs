@@ -32,6 +32,7 @@ namespace StationReports.Tests
             run.Locos.Add(new LocoRecord(1, 1, "Локомотив маневровый ТЭМ2",
                 (0, 1, false, 0, 0), (1500, -1, true, 5, 4), (1510, 1, true, 5, 4), (1530, 1, false, 5, 4), (1600, -1, false, 5, 4)));
             run.Locos.Add(new LocoRecord(2, 2, "Локомотив поездной Поездной", (0, 1, false, 0, 0), (1490, -1, true, 1, 0)));
+            run.Locos.Add(new LocoRecord(3, 2, "Локомотив поездной ВЛ80", (0, 1, false, 0, 0), (1990, -1, true, 4, 3)));
             run.Events.Add(new EventRecord(1, 1490, 1510, 12, 1,
                 new LineRecord(0, 1, 1490, DelayIzZa: 8, DelayOn: 8),
                 new LineRecord(9, 1, 1495, DelayIzZa: 3),

@@ -82,6 +82,9 @@ namespace BraleNex
         /// </summary>
         private void MakeAverageReport()
         {
+            // With no run files there is nothing to average, and no summary is made.
+            if (reports.Count == 0)
+                return;
             // Reports are matched across runs by Name, so a report missing from some runs is
             // averaged only over the runs that have it.
             Dictionary<string, List<Report>> reportDic = new Dictionary<string, List<Report>>();
@@ -106,8 +109,6 @@ namespace BraleNex
             RunReport resReport = new RunReport(this);
             // Zero marks the summary entry, which has no random-generator seed of its own.
             resReport.RundomNumberGeneratorFirstNumber = 0;
-            // Divides by reports.Count: with no run files this is a division by zero (NaN for the
-            // double, an exception for the ints).
             resReport.VagonDelayForStation= averageVagonDelayForStation/reports.Count;
             // Integer division truncates: day counts 2, 3 and 3 give 8/3 = 2.
             resReport.DayCount = averageDayCount / reports.Count;
@@ -143,6 +144,9 @@ namespace BraleNex
         /// </summary>
         public void MakeReports()
         {
+            // A new session replaces the runs and the summary of an earlier one.
+            reports.Clear();
+            Step = 0;
             Steps = irw4ReportFiles.Length + 3;
             OnNextStepRunExecute();
             LoadSettings();

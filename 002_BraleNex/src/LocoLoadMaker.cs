@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CyveniaIRW4Loader;
 using TechProcessLoader;
 
@@ -33,7 +34,7 @@ namespace BraleNex
             Dictionary<string, int> stub = new Dictionary<string, int>();
             TechProcessTree tpArrivals = owner.techProcess.GetAllArrivalOperations();
             TechProcessTree tpDepartures = owner.techProcess.GetAllDepartureOperations();
-            foreach (TechProcessOperation tpo in tpArrivals.Values)
+            foreach (TechProcessOperation tpo in tpArrivals.Values.Concat(tpDepartures.Values))
             {
                 OpLocomotive opl = tpo.parameters.GetLocomotive();
                 if (opl != null)
@@ -200,7 +201,7 @@ namespace BraleNex
                 rr.Values[3] /= runReport.DayCount;
                 rr.Values[4] /= runReport.DayCount;
             }
-            descriptionReport.Sort((r1, r2) => (int)(r2.Values[0] + r2.Values[1] - (r1.Values[0] + r1.Values[1])));
+            descriptionReport.Sort((r1, r2) => (r2.Values[0] + r2.Values[1]).CompareTo(r1.Values[0] + r1.Values[1]));
             return r;
         }
 

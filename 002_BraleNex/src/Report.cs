@@ -41,10 +41,9 @@ namespace BraleNex
                 foreach (Report s in reports)
                     l.Add(s.AdditionalReports[indexOfAdditionalReport]);
                 Report r = MakeAverage(sar.Name, l);
-                // This report is sorted by the sum of its first two columns, highest first. The
-                // difference is cast to int, so sums less than 1 apart count as equal.
+                // This report is sorted by the sum of its first two columns, highest first.
                 if (sar.Name == "Разложение занятости локомотивов по операциям")
-                    r.Sort(delegate (ReportRow r1, ReportRow r2) { return (int)((r2.Values[0] + r2.Values[1]) - (r1.Values[0] + r1.Values[1])); });
+                    r.Sort(delegate (ReportRow r1, ReportRow r2) { return (r2.Values[0] + r2.Values[1]).CompareTo(r1.Values[0] + r1.Values[1]); });
                 else
                     r.SortByValueIndex(0);
                 avg.AdditionalReports.Add(r);

@@ -1,6 +1,7 @@
 namespace BraleNex
 {
     using System;
+    using System.Globalization;
     using System.Xml;
     using Additionals;
 
@@ -44,8 +45,7 @@ namespace BraleNex
         public string Text { get; set; }
 
         /// <summary>
-        /// Values are joined with ";" using the current culture, so a culture whose decimal
-        /// separator differs cannot parse them back.
+        /// Values are joined with ";" using the invariant culture, so any culture parses them back.
         /// </summary>
         private string SaveValuesToString()
         {
@@ -56,21 +56,21 @@ namespace BraleNex
                 {
                     result += ";";
                 }
-                result += v.ToString();
+                result += v.ToString(CultureInfo.InvariantCulture);
             }
             return result;
         }
 
         /// <summary>
-        /// An empty string splits into one empty item, which double.Parse rejects.
+        /// Empty items are dropped, so an empty string gives no values.
         /// </summary>
         private void LoadValuesFromString(string valuesString)
         {
-            string[] separated = valuesString.Split(new char[] { ';' });
+            string[] separated = valuesString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             Values = new double[separated.Length];
             for (int i = 0; i < Values.Length; i++)
             {
-                Values[i] = double.Parse(separated[i]);
+                Values[i] = double.Parse(separated[i], CultureInfo.InvariantCulture);
             }
         }
 

@@ -192,8 +192,9 @@ namespace BraleNex
 
             #region Средняя задержка вагона на станции
             // Needs the flows report, which MakeThreadsTimes adds, so this must come after it;
-            // index 5 of that row is taken as the average delay per car.
-            ReportRow vagonDelayRow = reports.GetByName("Потоки и простои").GetByName("Вагоны на станции");
+            // index 5 of that row is taken as the average delay per car. Without that report or
+            // row the delay stays 0.
+            ReportRow vagonDelayRow = reports.GetByName("Потоки и простои")?.GetByName("Вагоны на станции");
             if (vagonDelayRow != null)
                 VagonDelayForStation = vagonDelayRow.Values[5];
             #endregion
@@ -240,9 +241,8 @@ namespace BraleNex
         public void SaveToXml(XmlNode node)
         {
             Additionals.XmlHelper.SetAttributeValueForNode(node, "RundomNumberGeneratorFirstNumber", RundomNumberGeneratorFirstNumber.ToString());
-            // Written with the current culture's number format, so the file should be read back
-            // under a compatible culture.
-            Additionals.XmlHelper.SetAttributeValueForNode(node, "VagonDelayForStation", VagonDelayForStation.ToString());
+            // Written with the invariant culture's number format, as XmlHelper reads it back.
+            Additionals.XmlHelper.SetAttributeValueForNode(node, "VagonDelayForStation", VagonDelayForStation.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Additionals.XmlHelper.SetAttributeValueForNode(node, "DayCount", DayCount.ToString());
             // Stored as "1" or "0"; loading treats only 1 as true.
             Additionals.XmlHelper.SetAttributeValueForNode(node, "isBadRun", isBadRun ? "1" : "0");
