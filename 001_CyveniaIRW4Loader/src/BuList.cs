@@ -52,8 +52,6 @@ namespace CyveniaIRW4Loader
                 {
                     Index index = new Index(reader, owner);
                     Bu bu = GetByNumber(index.BuNumber);
-                    if (bu.IndexList == null)
-                        bu.IndexList = new IndexList();
                     bu.IndexList.Add(index);
                     // Adds each index time to the element's own series, so the whole-element
                     // series has a point wherever any index changes.
